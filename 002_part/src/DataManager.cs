@@ -67,8 +67,8 @@ public class DataManager : BaseDataManager
       int r = 0;
       for (var i = 0; i < this.totalLevels; i++)
       {
-        // Stars of levels that are not unlocked are left out of the total.
-        if(persistentObject.unlockLevels[i])
+        // Stars of levels that are not playable are left out of the total.
+        if(isLevelActive(i / levelsPerPack, i % levelsPerPack))
           r+=persistentObject.starsLevels[i];
       }
 
@@ -120,8 +120,7 @@ public class DataManager : BaseDataManager
   }
 
   /// <summary>
-  /// Picks the highest active level, scanning backwards. The outer break ends the search after the
-  /// first active pack, whether or not a level in it was found.
+  /// Picks the highest active level, scanning backwards. The search ends at the first level found.
   /// </summary>
   public void setLastLevel()
   {    
@@ -135,10 +134,9 @@ public class DataManager : BaseDataManager
           {
             currentPack = i;
             currentLevel = j;
-            break;
+            return;
           }
         }
-        break;
       }
     }
   }

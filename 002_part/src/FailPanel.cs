@@ -14,7 +14,7 @@ public class FailPanel : MonoBehaviour {
 
   void OnEnable()
   {
-		timeTargetLabel.text = LocalDataManager.Instance.localizedText("TargetTime", false) + " " + UtilParking.FormatSeconds(GameHud.Instance.currentLevel.timeLevel[0]);
+		timeTargetLabel.text = LocalDataManager.Instance.localizedText("TargetTime", false) + " " + Utils.FormatSeconds(GameHud.Instance.currentLevel.timeLevel[0]);
     titleLabel.text = titleStrings[GameHud.Instance.failReasonIndex];
   }
 
