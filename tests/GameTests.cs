@@ -256,7 +256,6 @@ public class GameTests
 	{
 		Data.levelComplete(2);
 		Data.persistentObject.diamonds = 4000;
-		Play("quit");
 		Host.Quit();
 		Host.Reset();
 		Program.Start();
