@@ -35,7 +35,7 @@ public static class Program
 	/// </summary>
 	public static string Screen()
 	{
-		return "== screen ==\n" + string.Join("\n", GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Text>().Select(t => "[" + t.name + "] " + t.text));
+		return "== screen ==\n" + string.Join("\n", GameObject.ActiveComponents().OfType<Text>().Select(t => "[" + t.name + "] " + t.text));
 	}
 
 	/// <summary>
@@ -66,7 +66,7 @@ public static class Program
 		ParameterInfo[] parameters = method.GetParameters();
 		// The last parameter takes the rest of the line.
 		string[] args = rest.Split(' ', Math.Max(parameters.Length, 1), StringSplitOptions.RemoveEmptyEntries);
-		object target = method.IsStatic ? null : GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).First(c => type.IsInstanceOfType(c));
+		object target = method.IsStatic ? null : GameObject.ActiveComponents().First(c => type.IsInstanceOfType(c));
 		method.Invoke(target, parameters.Select((p, i) => Parse(i < args.Length ? args[i] : null, p.ParameterType)).ToArray());
 	}
 
