@@ -64,7 +64,7 @@ public class GameTests
 
 		Play("GameConsole.FlipAutoPause");
 		Assert.Equal("AutoPause\nON", Console.textAutoPause.text);
-		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(1, Time.timeScale);
 		Time.timeScale = 0.5f;
 		Play("key BackQuote", "wait 0.02");
 		Assert.Equal(0, Time.timeScale);
@@ -204,6 +204,7 @@ public class GameTests
 		Assert.Contains("Analytics LevelWin 3", log);
 
 		Assert.Contains("[GarageTitle]", Play("GameHud.clickContinueFromWin"));
+		Assert.Equal(1, Time.timeScale);
 		Play("UserInterface.changeScreen Game");
 		Assert.Equal(1, Data.currentLevelNormal);
 		Assert.Same(LevelContainer.Instance.levels[1], Hud.currentLevel);

@@ -113,12 +113,12 @@ public class GameConsole : MonoBehaviour
     public void FlipAutoPause() {
         bAutoPause = !bAutoPause;
         SetAutoPauseText();
-        if (bAutoPause) {
-            // Turning auto-pause on pauses at once, whether or not the panel is visible.
+        if (bAutoPause && bShow) {
+            // Turning auto-pause on pauses at once while the panel is visible; else ShowHide pauses.
             oldTimeScale = Time.timeScale;
             Time.timeScale = 0;
         }
-        else {
+        else if (bShow) {
             Time.timeScale = oldTimeScale;
         }
     }

@@ -347,6 +347,8 @@ public class GameHud : CustomUnitySingleton<GameHud>
 
   public void clickContinueFromWin()
   {
+		Time.timeScale = 1;
+		Time.fixedDeltaTime = 0.02f;
     DataManager.Instance.setNextLevel();
     UserInterface.Instance.changeScreen(ScreenName.Garage,null,()=>{
 
