@@ -98,7 +98,7 @@ public static class Scene
 		target.layer = 8;
 		Box(obstacle, 40, 100, 10);
 		obstacle.tag = "ColliderContainer";
-		container.levels = new LevelClass[DataManager.globablTotalLevels];
+		container.levels = new LevelClass[DataManager.globalTotalLevels];
 		for (int i = 0; i < container.levels.Length; i++)
 		{
 			LevelClass level = container.levels[i] = Make("Level" + (i + 1), world).AddComponent<LevelClass>();

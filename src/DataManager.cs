@@ -14,7 +14,7 @@ public class DataManager : BaseDataManager
 	/// Must equal globalMaxPacks * levelsPerPack (3 * 6 = 18). The saved arrays are sized from this
 	/// constant, so change it together with those two.
 	/// </summary>
-	public const int globablTotalLevels = 18;
+	public const int globalTotalLevels = 18;
 	/// <summary>
 	/// One entry per pack, indexed by currentPack. A level in pack 2 pays 7500.
 	/// </summary>
@@ -193,9 +193,9 @@ public class PersistentObjectData : PersistentObjectBaseData
 	/// Sized one larger than the level count so that completing the final level can unlock index
 	/// 18.
 	/// </summary>
-	public bool[] unlockLevels = new bool[DataManager.globablTotalLevels+1];
-	public int[] starsLevels = new int[DataManager.globablTotalLevels+1];
-	public bool[] isRewardChecked = new bool[DataManager.globablTotalLevels+1];
+	public bool[] unlockLevels = new bool[DataManager.globalTotalLevels+1];
+	public int[] starsLevels = new int[DataManager.globalTotalLevels+1];
+	public bool[] isRewardChecked = new bool[DataManager.globalTotalLevels+1];
 		
 	public int steerType = 0;
 	public bool cameraType = false;
@@ -207,8 +207,8 @@ public class PersistentObjectData : PersistentObjectBaseData
   /// isRewardChecked and the control settings survive a reset, so claimed rewards stay claimed.
   /// </summary>
   public void resetProgress(){
-    this.unlockLevels = new bool[DataManager.globablTotalLevels+1];
-    this.starsLevels = new int[DataManager.globablTotalLevels+1];
+    this.unlockLevels = new bool[DataManager.globalTotalLevels+1];
+    this.starsLevels = new int[DataManager.globalTotalLevels+1];
     this.boughtCars = new bool[30];  
   }
 }
