@@ -29,7 +29,7 @@ public class GameHud : CustomUnitySingleton<GameHud>
   internal int health;
   private int lastCurrentSpot;
   private bool hasGameContinued;
-	private bool tutorialone = false;
+	private bool tutorialShown = false;
 
 	private GameObject _CollidersParent;
 
@@ -86,10 +86,10 @@ public class GameHud : CustomUnitySingleton<GameHud>
     }
 		// The tutorial appears only for the first mission, once per lifetime of this object. The
 		// flag is not saved.
-		if(!tutorialone){
+		if(!tutorialShown){
 			if(DataManager.Instance.currentLevelNormal < 1){
 				tutorialPanel.SetActive(true);
-				tutorialone = true;
+				tutorialShown = true;
 			}
 		}
 
