@@ -429,10 +429,10 @@ public class GameHud : CustomUnitySingleton<GameHud>
 		body.constraints = RigidbodyConstraints.FreezeAll;
 
 		Vector3 directionBomb = (trans.position - explosionPoint).normalized;
-		Vector3 getDirection = directionBomb * 50;
+		Vector3 outFromBlast = directionBomb * 50;
 
 
-		cameraSlow.transform.position = getDirection + (trans.right * 20) + (trans.forward * 10) + trans.position;
+		cameraSlow.transform.position = outFromBlast + (trans.right * 20) + (trans.forward * 10) + trans.position;
 
 		inSlow = true;
 		cameraSlow.transform.LookAt (explosionPoint);
@@ -448,8 +448,7 @@ public class GameHud : CustomUnitySingleton<GameHud>
 		body.constraints = RigidbodyConstraints.None;
 		ResetCamera ();
 		StopCoroutine (DelayExplosion());
-		GameObject _cam2 = GameObject.FindGameObjectWithTag ("SlowCamera");
-		_cam2.GetComponent<CameraFilterPack_Distortion_ShockWave> ().enabled = true;
+		GameObject.FindGameObjectWithTag ("SlowCamera").GetComponent<CameraFilterPack_Distortion_ShockWave> ().enabled = true;
 		inSlow = false;
 		// Every bomb impact that reaches this point ends the mission as a win.
 		winGame ();
@@ -467,7 +466,7 @@ public class GameHud : CustomUnitySingleton<GameHud>
 			 // Only hits on layer 8 spawn a bomb, one for each such hit along the ray.
 			 if (hit.collider.gameObject.layer == 8) {
 			 print("drop");
-				GameObject missile = Instantiate (bomb, _dropPoint.position, Quaternion.identity)as GameObject;
+				GameObject missile = Instantiate (bomb, _dropPoint.position, Quaternion.identity);
 				missile.GetComponent<MissileBomb> ().SetInitialDataBomb (hit.point, bombSpeed, _CollidersParent);
 				}
 			}
